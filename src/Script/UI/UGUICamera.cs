@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class UGUICamera : MonoBehaviour
+{
+    public static UGUICamera Instacne;
+    public Camera Camera { get; private set; }
+
+    private void Awake()
+    {
+        Instacne = this;
+        Camera = GetComponent<Camera>();
+    }
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class TK_WavesView : MonoBehaviour
+{
+    [SerializeField]
+    private RawImageAnimation[] rawImageAnimations;
+    /// <summary>
+    /// 爆炸显示
+    /// </summary>
+    public void Show()
+    {
+        RawImageAnimation rawImageAnim = GetUsableRawImageAnimation();
+        rawImageAnim.rectrans.anchoredPosition = new Vector2(Random.Range(-200, 200), Random.Range(-200, 200));
+        rawImageAnim.Play();
+    }
+
+    private RawImageAnimation GetUsableRawImageAnimation()
+    {
+        RawImageAnimation finded = rawImageAnimations[0];
+        for (int i = 0; i < rawImageAnimations.Length; i++)
+        {
+            if (rawImageAnimations[i].Playing)
+            {
+                return rawImageAnimations[i];
+            }
+            if (rawImageAnimations[i].CurrTextureIndex > finded.CurrTextureIndex)
+            {
+                finded = rawImageAnimations[i];
+            }
+        }
+        return finded;
+    }
+}
