@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using System;
 /// <summary>
 /// 跟踪目标子弹.

@@ -255,7 +255,7 @@ public class TkswzSceneCtrl : MonoBehaviour
         }
 
         Camera.main.clearFlags = CameraClearFlags.Skybox;
-        skybox.material = skyboxMaterials[currLevelIndex];
+        skybox.material = skyboxMaterials[currLevelIndex + 1];
         skybox.enabled = true;
 
         CameraMotionBlur cameraMotionBlur = Camera.main.GetComponent<CameraMotionBlur>();
