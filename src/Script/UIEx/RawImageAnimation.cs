@@ -21,7 +21,7 @@ public class RawImageAnimation : MonoBehaviour
 
     public bool Playing
     {
-        get { return playing; }
+        get { return isAllowPlay; }
     }
 
     public int CurrTextureIndex

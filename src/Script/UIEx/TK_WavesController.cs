@@ -19,7 +19,7 @@ public class TK_WavesView : MonoBehaviour
         RawImageAnimation finded = rawImageAnimations[0];
         for (int i = 0; i < rawImageAnimations.Length; i++)
         {
-            if (rawImageAnimations[i].Playing)
+            if (!rawImageAnimations[i].Playing)
             {
                 return rawImageAnimations[i];
             }
