@@ -72,7 +72,7 @@ public static class GameScene
         GameObject guide = Make("MS_GuideCtrl", canvas, typeof(RectTransform), typeof(MS_GuideCtrl));
         GameObject guidePanel = Make("guidePanel", guide.transform, typeof(RectTransform));
         guidePanel.SetActive(false);
-        Label("txtGuide", guidePanel.transform, type == Scene_TYPE.space ? "转动手机瞄准敌机，按住开火键射击，子弹打完就换弹" : "转动手机瞄准鱼儿，按住开火键捕鱼，限时180秒");
+        Label("txtGuide", guidePanel.transform, type == Scene_TYPE.space ? "瞄准敌机，按住开火键射击" : "瞄准鱼儿，按住开火键捕鱼");
         Set<MS_GuideCtrl>(guide, "guidePanel", guidePanel);
 
         GameObject audio = Make("Audio", root, typeof(AudioSource), typeof(AudioPlayController));
@@ -81,7 +81,12 @@ public static class GameScene
         var npcs = type == Scene_TYPE.space ? new[] { ("plane_small", 10), ("plane_big", 20) } : new[] { ("fish_small", 10), ("fish_middle", 30), ("fish_big", 60) };
         TkswzSceneCtrl sceneCtrl = Set<TkswzSceneCtrl>(Make("TkswzSceneCtrl", root, typeof(TkswzSceneCtrl)),
             "npcPrefabs", npcs.Select(npc => Npc(npc.Item1, npc.Item2, prefabs)).ToArray(),
-            "bronpos", SpawnDirections.Select((d, i) => Make("bronpos_" + i, root, Quaternion.Euler(-d.y, d.x, 0) * Vector3.forward * 60).transform).ToArray(),
+            "bronpos", SpawnDirections.Select((d, i) =>
+            {
+                Transform spawn = Make("bronpos_" + i, root).transform;
+                spawn.localPosition = Quaternion.Euler(-d.y, d.x, 0) * Vector3.forward * 60;
+                return spawn;
+            }).ToArray(),
             "effect_die", Make("effect_die", prefabs), "skyboxMaterials", skyboxes,
             "nguiCamer", Make("NGUICamera", root, typeof(Camera)).GetComponent<Camera>());
         sceneCtrl.scene_type = type;
@@ -116,17 +121,10 @@ public static class GameScene
         return go;
     }
 
-    private static GameObject Make(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject go = Make(name, parent);
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
     /// <summary>
     /// 像 Unity 读入场景那样，在 Awake 之前用反射给序列化字段赋值
     /// </summary>
-    private static T Set<T>(GameObject go, params object[] fieldsAndValues) where T : Component
+    public static T Set<T>(GameObject go, params object[] fieldsAndValues) where T : Component
     {
         T target = go.GetComponent<T>();
         for (int i = 0; i < fieldsAndValues.Length; i += 2)

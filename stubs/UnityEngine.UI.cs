@@ -1,5 +1,4 @@
-// 替身：Unity UI（UnityEngine.UI 与 UnityEngine.EventSystems），只含游戏调用的成员。
-// 图形把自身的四边形按三角形流交给同一物体上的网格特效修改，其余不渲染。
+// 替身：Unity UI（UnityEngine.UI 与 UnityEngine.EventSystems），只含游戏调用的成员，不渲染。
 using System.Collections.Generic;
 using System.Linq;
 

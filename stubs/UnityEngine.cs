@@ -1,6 +1,5 @@
-// 替身：Unity 引擎（并非重建，没有渲染和刚体物理）。保留脚本依赖的行为：Awake、Start、Update、协程、Invoke、
-// Destroy 与 OnDestroy、球体重叠触发的 OnCollisionEnter、标签、Camera.main 与透视投影。
-// Engine.Frame 跑一帧（Unity 播放器每帧做的事），Engine.Clear 清空场景：供 example/ 与测试调用。
+// 替身：Unity 引擎（并非重建：没有渲染和刚体物理），只含脚本调用的成员。
+// Engine.Frame 跑一帧（Unity 播放器每帧做的事），Engine.Clear 清空场景，供 example/ 与测试调用。
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,8 +21,6 @@ public class Object
     }
 
     public static bool operator !=(Object a, Object b) => !(a == b);
-    public override bool Equals(object other) => ReferenceEquals(this, other);
-    public override int GetHashCode() => base.GetHashCode();
     internal Object Copy() => (Object)MemberwiseClone();
 
     public static GameObject Instantiate(GameObject original) =>
@@ -39,7 +36,6 @@ public class Object
         return clone;
     }
 
-    /// <summary>在该帧末（或 t 秒后）销毁</summary>
     public static void Destroy(GameObject obj, float t = 0) => Engine.destroys.Add((obj, Time.time + t));
 
     public static T[] FindObjectsOfType<T>() where T : Object =>
@@ -105,7 +101,6 @@ public class GameObject : Object
         foreach (Transform child in transform.children.ToArray()) child.gameObject.Awaken();
     }
 
-    /// <summary>复制物体、子物体与组件（含字段值）</summary>
     internal GameObject Clone(Transform parent)
     {
         GameObject clone = (GameObject)Copy();
@@ -301,7 +296,6 @@ public static class Engine
     private static HashSet<(SphereCollider, SphereCollider)> touching = new();
     private static int frameCount;
 
-    /// <summary>清空场景与时间</summary>
     public static void Clear()
     {
         GameObject.all.Clear();
@@ -374,19 +368,13 @@ public static class Engine
                 now.Add((a, b));
                 if (touching.Contains((a, b))) continue;
                 Vector3 point = a.transform.position + between.normalized * a.radius;
-                Hit(a.gameObject, b.gameObject, point);
-                Hit(b.gameObject, a.gameObject, point);
+                foreach (var (self, other) in new[] { (a, b), (b, a) })
+                {
+                    var collision = new Collision { gameObject = other.gameObject, contacts = new[] { new ContactPoint { point = point } } };
+                    foreach (MonoBehaviour m in self.gameObject.components.OfType<MonoBehaviour>().ToArray()) Send(m, "OnCollisionEnter", collision);
+                }
             }
         }
         touching = now;
-    }
-
-    private static void Hit(GameObject self, GameObject other, Vector3 point)
-    {
-        var collision = new Collision { gameObject = other, contacts = new[] { new ContactPoint { point = point } } };
-        foreach (MonoBehaviour b in self.components.OfType<MonoBehaviour>().ToArray())
-        {
-            Send(b, "OnCollisionEnter", collision);
-        }
     }
 }
