@@ -8,7 +8,7 @@ public static class DOTween
 {
     public static Tweener To(Action<float> setter, float startValue, float endValue, float duration)
     {
-        Tweener tween = new GameObject("DOTween").AddComponent<Tweener>();
+        var tween = (Tweener)new GameObject("DOTween").AddComponent(typeof(Tweener));
         tween.setter = setter;
         tween.from = startValue;
         tween.to = endValue;

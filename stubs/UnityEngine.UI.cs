@@ -14,14 +14,12 @@ namespace UnityEngine.UI
 {
     public class Graphic : EventSystems.UIBehaviour
     {
-        public Color color = Color.white;
-
         /// <summary>生成 100×100 的四边形网格，并依次交给本物体上的网格特效</summary>
         public VertexHelper BuildMesh()
         {
             var vh = new VertexHelper();
             var corners = new[] { new Vector3(-50, -50, 0), new Vector3(-50, 50, 0), new Vector3(50, 50, 0), new Vector3(50, -50, 0) };
-            vh.AddUIVertexTriangleStream(new[] { 0, 1, 2, 2, 3, 0 }.Select(i => new UIVertex { position = corners[i], color = color }).ToList());
+            vh.AddUIVertexTriangleStream(new[] { 0, 1, 2, 2, 3, 0 }.Select(i => new UIVertex { position = corners[i], color = Color.white }).ToList());
             foreach (BaseMeshEffect effect in gameObject.components.OfType<BaseMeshEffect>()) effect.ModifyMesh(vh);
             return vh;
         }

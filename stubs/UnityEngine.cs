@@ -71,8 +71,6 @@ public class GameObject : Object
         Awaken();
     }
 
-    public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
     public Component AddComponent(Type type)
     {
         Component component = Add((Component)Activator.CreateInstance(type));
