@@ -50,10 +50,10 @@ public class GameTests
             Assert.Equal("进入下一关！", TextOf("txtTip"));
             Program.Run(2.5f);
             Assert.Empty(All<NpcCtrl>());
-            Assert.False(UGUICamera.Instacne.gameObject.activeSelf);
+            Assert.False(UGUICamera.Instance.gameObject.activeSelf);
             Assert.True(Camera.main.transform.Find("effect_shuttle").gameObject.activeSelf);
             Program.Run(8.8f);
-            Assert.True(UGUICamera.Instacne.gameObject.activeSelf);
+            Assert.True(UGUICamera.Instance.gameObject.activeSelf);
             Assert.Equal("skybox_" + (level + 1), Camera.main.GetComponent<Skybox>().material.name);
             Assert.Equal("0/" + level * 20, TextOf("txtKilledCount"));
             PlayerCtrl.Instance.Shoot();

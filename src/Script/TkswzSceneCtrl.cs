@@ -27,7 +27,7 @@ public class TkswzSceneCtrl : MonoBehaviour
 
     private const float gameTimeLimit = 180f;
     private float nextCountDownTime;
-    private float countDownInverval = 1f;
+    private float countDownInterval = 1f;
 
     private int maxNPCCount = 10;
 
@@ -83,15 +83,15 @@ public class TkswzSceneCtrl : MonoBehaviour
         GameTime += Time.deltaTime;
         if (scene_type == Scene_TYPE.fish && Time.time > nextCountDownTime)
         {
-            float currHp = gameTimeLimit - GameTime;
-            currHp = currHp < 0 ? 0 : currHp;
-            UISceneCommonView.m_UISceneCommonView.HPBar_Update(currHp / gameTimeLimit);
-            if (currHp <= 0)
+            float remainTime = gameTimeLimit - GameTime;
+            remainTime = remainTime < 0 ? 0 : remainTime;
+            UISceneCommonView.m_UISceneCommonView.HPBar_Update(remainTime / gameTimeLimit);
+            if (remainTime <= 0)
             {
                 isGameOver = true;
                 UISceneCommonView.m_UISceneCommonView.LevelOverView_Show(true, this.Score);
             }
-            nextCountDownTime = Time.time + countDownInverval;
+            nextCountDownTime = Time.time + countDownInterval;
         }
 
 
@@ -172,8 +172,8 @@ public class TkswzSceneCtrl : MonoBehaviour
         GameObject npcPrefab = npcPrefabs[npcIndex];
 
         //随机产生飞机出生的地点
-        int bro_pos = UnityEngine.Random.Range(0, bronpos.Length);
-        Vector3 spawnPosition = bronpos[bro_pos].position;
+        int bornPosIndex = UnityEngine.Random.Range(0, bronpos.Length);
+        Vector3 spawnPosition = bronpos[bornPosIndex].position;
         //实例化一个飞机
         GameObject npc = GameObject.Instantiate(npcPrefab, spawnPosition, Quaternion.identity);
         //将创建的飞机加入队列中
@@ -220,7 +220,7 @@ public class TkswzSceneCtrl : MonoBehaviour
             case Scene_TYPE.fish:
                 
                 AudioPlayController.audioManager.PlayAudio(19);
-                UITipView.Instace.ShowGetGold(npcCtrl.transform.position, npcCtrl.MaxHP, () =>
+                UITipView.Instance.ShowGetGold(npcCtrl.transform.position, npcCtrl.MaxHP, () =>
                          {
                              UISceneCommonView.m_UISceneCommonView.Score_Update(Score);
                          });
@@ -234,7 +234,7 @@ public class TkswzSceneCtrl : MonoBehaviour
     {
         yield return new WaitForSeconds(2);
         UISceneCommonView.m_UISceneCommonView.KilledCount_SetGoalKillCount(0);
-        UGUICamera.Instacne.gameObject.SetActive(false);
+        UGUICamera.Instance.gameObject.SetActive(false);
         nguiCamer.gameObject.SetActive(false);
         PlayerCtrl.Instance.GetComponent<VuforiaBehaviour>().enabled = false;
         Camera.main.clearFlags = CameraClearFlags.SolidColor;
@@ -266,7 +266,7 @@ public class TkswzSceneCtrl : MonoBehaviour
              Camera.main.transform.localPosition = new Vector3(0, 0, x);
          }, 10, 0, 1).SetEase(UIAnimationCurve).OnComplete(() =>
           {
-              UGUICamera.Instacne.gameObject.SetActive(true);
+              UGUICamera.Instance.gameObject.SetActive(true);
               nguiCamer.gameObject.gameObject.SetActive(true);
               cameraMotionBlur.enabled = false;
               if (onComplete != null)

@@ -4,7 +4,7 @@ public class Weapon{
     public int attack;
     private int id;
     private float shootSpeed;
-    private int maxBulletCout;
+    private int maxBulletCount;
     private int currBulletCount;
 
     private GameObject bulletPrefab;
@@ -15,12 +15,12 @@ public class Weapon{
     private bool isRayCast;
 
     /// <param name="bulletPrefab">射线类型传如空</param>
-    public Weapon(int id,int attack,float shootSpeed,int maxBulletCout,GameObject bulletPrefab, bool isRayCast = true)
+    public Weapon(int id,int attack,float shootSpeed,int maxBulletCount,GameObject bulletPrefab, bool isRayCast = true)
     {
         this.id = id;
         this.attack = attack;
         this.shootSpeed = shootSpeed;
-        this.currBulletCount = this.maxBulletCout = maxBulletCout;
+        this.currBulletCount = this.maxBulletCount = maxBulletCount;
         this.bulletPrefab = bulletPrefab;
         this.isRayCast = isRayCast;
 
@@ -30,7 +30,7 @@ public class Weapon{
 
     public void Active()
     {
-        UISceneCommonView.m_UISceneCommonView.BulletCount_Update((float)currBulletCount / maxBulletCout);
+        UISceneCommonView.m_UISceneCommonView.BulletCount_Update((float)currBulletCount / maxBulletCount);
     }
 
     public void Shoot()
@@ -41,7 +41,7 @@ public class Weapon{
             //发射一颗子弹就是少一颗
             currBulletCount--;
             //更新子弹界面图标
-            UISceneCommonView.m_UISceneCommonView.BulletCount_Update((float)currBulletCount / maxBulletCout);
+            UISceneCommonView.m_UISceneCommonView.BulletCount_Update((float)currBulletCount / maxBulletCount);
 
             if (isRayCast)
             {
@@ -60,8 +60,8 @@ public class Weapon{
     public void Cock()
     {
         //上膛,重新装子弹
-        currBulletCount = maxBulletCout;
+        currBulletCount = maxBulletCount;
         //更新子弹图标
-        UISceneCommonView.m_UISceneCommonView.BulletCount_Update((float)currBulletCount / maxBulletCout);
+        UISceneCommonView.m_UISceneCommonView.BulletCount_Update((float)currBulletCount / maxBulletCount);
     }
 }

@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class UGUICamera : MonoBehaviour
 {
-    public static UGUICamera Instacne;
+    public static UGUICamera Instance;
     public Camera Camera { get; private set; }
 
     private void Awake()
     {
-        Instacne = this;
+        Instance = this;
         Camera = GetComponent<Camera>();
     }
 }

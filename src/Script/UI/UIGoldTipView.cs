@@ -36,8 +36,8 @@ public class UIGoldTipView : MonoBehaviour
         yield return new WaitForSeconds(1.0f);
         float progress = 0;
         float distance = Vector2.Distance(rectTrans.anchoredPosition, Vector2.zero);
-        float movecount = distance / goldMoveSpeed;
-        float progressOffset = 1 / movecount;
+        float moveCount = distance / goldMoveSpeed;
+        float progressOffset = 1 / moveCount;
 
         Vector2 startPos = rectTrans.anchoredPosition;
 

@@ -3,7 +3,7 @@ using System;
 
 public class UITipView : MonoBehaviour
 {
-    public static UITipView Instace;
+    public static UITipView Instance;
 
     [SerializeField]
     private Transform goldTarget;
@@ -36,7 +36,7 @@ public class UITipView : MonoBehaviour
 
     private void Awake()
     {
-        Instace = this;
+        Instance = this;
         rectTrans = GetComponent<RectTransform>();
     }
 
@@ -48,11 +48,11 @@ public class UITipView : MonoBehaviour
 
         SpawnGold(worldPos, goldCount, onReach);
 
-        UITextTipView txfTip = GameObject.Instantiate(txtScoreTipPrefab).GetComponent<UITextTipView>();
-        txfTip.transform.SetParent(this.transform, false);
-        SetUIPos(txfTip.transform, worldPos);
+        UITextTipView txtTip = GameObject.Instantiate(txtScoreTipPrefab).GetComponent<UITextTipView>();
+        txtTip.transform.SetParent(this.transform, false);
+        SetUIPos(txtTip.transform, worldPos);
         //播放加分，等待一段时间，再消失
-        txfTip.Init(string.Format("+ {0}", score), (obj) =>
+        txtTip.Init(string.Format("+ {0}", score), (obj) =>
                                 {
                                     GameObject.Destroy(obj);
                                 });
@@ -110,7 +110,7 @@ public class UITipView : MonoBehaviour
         //ScreenPointToWorldPointInRectangle:将屏幕坐标转换成矩形内的世界坐标
         Vector2 screenPos = Camera.main.WorldToScreenPoint(targetWorldPos);
         Vector3 worldPos;
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTrans, screenPos, UGUICamera.Instacne.Camera, out worldPos))
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTrans, screenPos, UGUICamera.Instance.Camera, out worldPos))
         {
             uiTrans.position = worldPos;
         }

@@ -16,18 +16,18 @@ public class TK_WavesView : MonoBehaviour
 
     private RawImageAnimation GetUsableRawImageAnimation()
     {
-        RawImageAnimation finded = rawImageAnimations[0];
+        RawImageAnimation found = rawImageAnimations[0];
         for (int i = 0; i < rawImageAnimations.Length; i++)
         {
             if (!rawImageAnimations[i].Playing)
             {
                 return rawImageAnimations[i];
             }
-            if (rawImageAnimations[i].CurrTextureIndex > finded.CurrTextureIndex)
+            if (rawImageAnimations[i].CurrTextureIndex > found.CurrTextureIndex)
             {
-                finded = rawImageAnimations[i];
+                found = rawImageAnimations[i];
             }
         }
-        return finded;
+        return found;
     }
 }
