@@ -267,7 +267,7 @@ public class TkswzSceneCtrl : MonoBehaviour
          }, 10, 0, 1).SetEase(UIAnimationCurve).OnComplete(() =>
           {
               UGUICamera.Instance.gameObject.SetActive(true);
-              nguiCamer.gameObject.gameObject.SetActive(true);
+              nguiCamer.gameObject.SetActive(true);
               cameraMotionBlur.enabled = false;
               if (onComplete != null)
               {
@@ -284,7 +284,7 @@ public class TkswzSceneCtrl : MonoBehaviour
             //IsInCamera 判断物体是否出于相机下
             if (IsInCamera(Camera.main, npcList[i].position))
             {
-                return npcList[i].transform;
+                return npcList[i];
             }
         }
         return null;

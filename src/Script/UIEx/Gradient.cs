@@ -27,9 +27,7 @@ public class Gradient : BaseMeshEffect
         var vertexList = new List<UIVertex>();
         vh.GetUIVertexStream(vertexList);
 
-        int count = vertexList.Count;
-
-        ApplyGradient(vertexList, 0, count);
+        ApplyGradient(vertexList, 0, vertexList.Count);
 
         vh.Clear();
         vh.AddUIVertexTriangleStream(vertexList);

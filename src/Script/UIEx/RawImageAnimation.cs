@@ -29,8 +29,6 @@ public class RawImageAnimation : MonoBehaviour
         get { return currTextureIndex; }
     }
 
-    private bool playing;
-
     private float nextChangeTime;
     private float changeIntervalTime;
 
